@@ -1,6 +1,5 @@
 namespace SolraVio
 {
-    using DormeRen.Scripts.Banners;
     using System;
     using System.Collections;
     using System.Collections.Generic;

@@ -107,7 +107,7 @@ namespace SolraVio
         private IEnumerator IEInHoleJump(Level level, bool isCarrotGot)
         {
             mainRabbit.SetPos2D(level.FlagButtomRabbitPos.x, level.FlagButtomRabbitPos.y + CustomHeight);
-            mainRabbit.ChangeState(isCarrotGot ? RabbitBehaviour.RabbitState.JumpInCarrot : RabbitBehaviour.RabbitState.JumpIn);
+            mainRabbit.ChangeState(isCarrotGot ? RabbitBehaviour.RabbitState.InTheHoleCarrot : RabbitBehaviour.RabbitState.JumpIn);
 
             yield return new WaitForSeconds(0.2f);
             asyncPro.StartCoroutine(Tools.ChangeColor(mainRabbit.SpriteRen,
@@ -121,7 +121,7 @@ namespace SolraVio
         private IEnumerator IEInBallPosJump(bool isCarrotGot)
         {
             mainRabbit.SetPos2D(ball.Position.x, ball.Position.y + CustomHeight);
-            mainRabbit.ChangeState(isCarrotGot ? RabbitBehaviour.RabbitState.JumpInCarrot : RabbitBehaviour.RabbitState.JumpIn);
+            mainRabbit.ChangeState(isCarrotGot ? RabbitBehaviour.RabbitState.InTheHoleCarrot : RabbitBehaviour.RabbitState.JumpIn);
             
             yield return new WaitForSeconds(0.2f);
             asyncPro.StartCoroutine(Tools.ChangeColor(mainRabbit.SpriteRen,

@@ -1,12 +1,10 @@
 namespace SolraVio
 {
-    using DormeRen.Scripts.Banners;
     using UnityEngine;
     using System.Collections.Generic;
     using Zenject;
     using System.Linq;
     using System;
-    using DormeRen.Scripts.Controller;
     using UnityEngine.UI;
     using DG.Tweening;
 

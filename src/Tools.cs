@@ -223,7 +223,7 @@ namespace SolraVio
 				}
 			}
 
-			float edgeValue =  (side == Sides.Left) ? minBorderX : maxBorderX;
+			float edgeValue =  (side == Sides.Left || side == Sides.LeftTop) ? minBorderX : maxBorderX;
 			float maxY = float.MinValue;
 			Transform findedTrans = null;
 

@@ -1,4 +1,3 @@
-using Ramjet;
 using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;
