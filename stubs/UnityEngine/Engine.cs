@@ -42,6 +42,9 @@ namespace UnityEngine
             foreach (var go in objects.Where(g => g.transform.parent == null).ToArray()) Object.Destroy(go);
         }
 
+        /// <summary>Every live game object, in creation order.</summary>
+        public static GameObject[] Objects => objects.ToArray();
+
         public static void RegisterPrefab(string path, GameObject prefab) => Resources.prefabs[path] = prefab;
 
         public static void SetMouse(Vector2 screenPos, bool down)

@@ -115,6 +115,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             var c = (Component)Activator.CreateInstance(type, true);
+            Serialization.Fill(c);
             AddExisting(c);
             if (c is Behaviour b && activeInHierarchy) EngineHost.Activate(b);
             return c;
@@ -225,6 +226,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Serialization.Fill(so);
             so.name = type.Name;
             return so;
         }

@@ -39,6 +39,23 @@ namespace UnityEngine
             t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
                 ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
 
+        /// <summary>As Unity's serializer leaves them: no null string, array, list or serializable
+        /// class in a serialized field.</summary>
+        internal static void Fill(object obj, int depth = 0)
+        {
+            if (depth > 7) return;
+            foreach (var f in Fields(obj.GetType()))
+            {
+                if (f.GetValue(obj) != null || typeof(Object).IsAssignableFrom(f.FieldType)) continue;
+                var t = f.FieldType;
+                object value = t == typeof(string) ? "" : t.IsArray ? Array.CreateInstance(t.GetElementType(), 0)
+                    : IsList(t) ? Activator.CreateInstance(t) : t.IsValueType ? null : New(t);
+                if (value == null) continue;
+                f.SetValue(obj, value);
+                if (!t.IsArray && !IsList(t) && t != typeof(string)) Fill(value, depth + 1);
+            }
+        }
+
         static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
 
         /// <summary>Deep copy; references to objects in map are pointed at their copies.</summary>
@@ -141,7 +158,12 @@ namespace UnityEngine
                 for (int i = 0; i < items.Count; i++) arr.SetValue(items[i], i);
                 return arr;
             }
-            var obj = existing ?? RuntimeHelpers.GetUninitializedObject(type);
+            var obj = existing;
+            if (obj == null)
+            {
+                obj = RuntimeHelpers.GetUninitializedObject(type);
+                Fill(obj);
+            }
             Populate(obj, e);
             return obj;
         }
@@ -156,6 +178,7 @@ namespace UnityEngine
         public static object FromJson(string json, Type type)
         {
             var obj = RuntimeHelpers.GetUninitializedObject(type);
+            Serialization.Fill(obj);
             FromJsonOverwrite(json, obj);
             return obj;
         }

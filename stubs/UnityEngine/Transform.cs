@@ -90,6 +90,13 @@ namespace UnityEngine
             children.Add(child);
         }
 
+        public bool IsChildOf(Transform p)
+        {
+            for (var t = this; t != null; t = t.parentRef)
+                if (t == p) return true;
+            return false;
+        }
+
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
