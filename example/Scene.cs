@@ -170,7 +170,7 @@ namespace SolraVio.Host
             var dots = Obj("Dots", cursor.transform);
             for (int i = 1; i <= 6; i++) Obj("Dot" + i, dots.transform, 0.4f * i, 0, typeof(MeshRenderer)).GetComponent<MeshRenderer>().sharedMaterial = dotMat;
 
-            var nonTap = Obj("NonTapArea", root, 0, 0, typeof(BoxCollider2D));
+            var nonTap = Obj("NonTapArea", camera.transform, 0, 0, typeof(BoxCollider2D));
             nonTap.GetComponent<BoxCollider2D>().size = new Vector2(4, 3);
             var music = Obj("Music", root, 0, 0, typeof(AudioSource)).GetComponent<AudioSource>();
             music.loop = true;

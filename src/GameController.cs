@@ -235,9 +235,9 @@ namespace SolraVio
         /// </summary>
         private void UpdatePlaying()
         {
-            // The power cursor opens only from NotShown, so a tap while it is rotating or already
-            // powering does nothing.
-            if (punchCursor.CurrentState == PunchStates.NotShown)
+            // The power cursor opens only from Rotate, the aiming swing, so a tap while it is hidden
+            // or already powering does nothing.
+            if (punchCursor.CurrentState == PunchStates.Rotate)
             {
                 if (tapAreClicker.ClickOnTapArea())
                 {

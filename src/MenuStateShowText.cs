@@ -32,6 +32,9 @@ namespace SolraVio
 
 			menuHandler.BackVioletCarr.SetActive(false);
 
+			TxtState.text = message;
+			TxtState.gameObject.SetActive(true);
+
 			// Scale and colour are captured on entry so that Stop can undo any change made to the
 			// text while this state is shown.
 			initScale = TransTxtState.localScale;

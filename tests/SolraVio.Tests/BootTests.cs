@@ -17,10 +17,11 @@ namespace SolraVio.Tests
             Assert.Equal("0", play.Text("TxtCoinsAmount"));
             Assert.Equal("0", play.Text("TxtTopScore"));
             Assert.True(play.Get<BackGroundMusicPlayer.SceneObjSettings>().Source.isPlaying);
-            // Services initialize in binding order: ads before the game controller's sign-in.
-            var ads = play.Log.FindIndex(l => l.StartsWith("Ads initialized"));
+            // Services initialize in binding order: the game controller's sign-in before the
+            // menus' theme row.
             var signIn = play.Log.FindIndex(l => l.StartsWith("Play Games: signed in"));
-            Assert.InRange(ads, 0, signIn - 1);
+            var themeRow = play.Log.FindIndex(l => l.StartsWith("UITheme selected"));
+            Assert.InRange(signIn, 0, themeRow - 1);
 
             play.Saved.CoinsCount = 7;
             play.Start();

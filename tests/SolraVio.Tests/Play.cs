@@ -40,6 +40,15 @@ namespace SolraVio.Tests
             Game.Frames(1);
         }
 
+        /// <summary>Past the tutorial, from the home screen to the swing of a round.</summary>
+        public void StartRound()
+        {
+            Saved.IsTutorialPassed = true;
+            Run("click MenuEventHomeScreen.BtnPlay", "wait 3");
+        }
+
+        public void Shoot() => Run("press", "wait 0.3", "release", "wait 0.5");
+
         public void Run(params string[] commands)
         {
             foreach (var c in commands) Game.Run(c);
