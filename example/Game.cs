@@ -56,7 +56,8 @@ namespace SolraVio.Host
             Frames(1);
         }
 
-        /// <summary>What a UI button does: the method on a component of the active object.</summary>
+        /// <summary>What a UI button does: the method on a component of the active object; a frame
+        /// then runs.</summary>
         public void Click(string target, int? arg = null)
         {
             int dot = target.LastIndexOf('.');
@@ -71,6 +72,7 @@ namespace SolraVio.Host
                 return;
             }
             found.Value.m.Invoke(found.Value.b, arg == null ? null : new object[] { arg.Value });
+            Frames(1);
         }
 
         /// <summary>The physics engine's report: the ball meets the object of that name or tag nearest to it.</summary>

@@ -115,11 +115,10 @@ namespace SolraVio {
 			scSettings.TxtCarrotQty.text = "" + DataPrefsSaver.instance.CarrotsCount;
 		}
 
-		/// <summary>
-		/// This only refreshes the label. The coins argument is not added anywhere in this state.
-		/// </summary>
 		private void BtnCoins(int coins)
 		{
+			DataPrefsSaver.instance.CoinsCount += coins;
+
 			scSettings.TxtCoinsQty.text = "" + DataPrefsSaver.instance.CoinsCount;
 		}
 

@@ -47,6 +47,25 @@ namespace SolraVio.Tests
             Run("click MenuEventHomeScreen.BtnPlay", "wait 3");
         }
 
+        /// <summary>A round ended with the close button: the game-over menu, with no revive.</summary>
+        public void GameOver()
+        {
+            StartRound();
+            Run("click MenuEvent.BtnClose", "wait 0.5");
+        }
+
+        /// <summary>A round lost at once, with revives offered from the first level.</summary>
+        public void ToRevive()
+        {
+            Get<InitData>().Ads.revivePassedLevel = 1;
+            Get<InitData>().Rate.isEnabled = false;
+            StartRound();
+            Shoot();
+            Run("trigger Bounds", "wait 2");
+        }
+
+        public bool Logged(string text) => Log.Any(l => l.Contains(text));
+
         public void Shoot() => Run("press", "wait 0.3", "release", "wait 0.5");
 
         public void Run(params string[] commands)
