@@ -71,7 +71,8 @@ namespace SolraVio.Host
                 Console.WriteLine("no active " + target);
                 return;
             }
-            found.Value.m.Invoke(found.Value.b, arg == null ? null : new object[] { arg.Value });
+            try { found.Value.m.Invoke(found.Value.b, arg == null ? null : new object[] { arg.Value }); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             Frames(1);
         }
 

@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 
 namespace SolraVio.Host
 {
-    static class Wiring
+    public static class Wiring
     {
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 

@@ -134,6 +134,7 @@ namespace SolraVio.Tests
         {
             using var play = new Play();
             play.StartRound();
+            var first = play.Get<LevelsManager>().CurrentLevel;
             for (int i = 0; i < 4; i++)
             {
                 play.Shoot();
@@ -142,6 +143,8 @@ namespace SolraVio.Tests
             var levels = play.Get<LevelsManager>();
             var chain = levels.PlayLevels.Concat(levels.BtwLevels).Where(l => l.IsActive).OrderBy(l => l.GetPos.x).ToList();
             Assert.True(chain.Count >= 4);
+            Assert.DoesNotContain(chain, l => l.Name == "Lvl1");
+            Assert.False(first.IsActive);
             foreach (var l in chain)
             {
                 Assert.True(l.ButtomY > Tools.RBCamPos.y);
