@@ -24,7 +24,11 @@ namespace SolraVio.Host
                 if (line.Length == 0) continue;
                 Console.WriteLine("> " + line);
                 if (line == "quit") break;
-                game.Run(line);
+                try { game.Run(line); }
+                catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+                {
+                    Console.WriteLine("cannot read: " + line);
+                }
             }
             game.Quit();
         }

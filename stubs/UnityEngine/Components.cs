@@ -9,16 +9,18 @@ namespace UnityEngine
     public class Renderer : Component
     {
         [SerializeField] Material m_Material;
+        Material own;
         public bool enabled = true;
 
         public Material sharedMaterial { get => m_Material; set => m_Material = value; }
 
-        /// <summary>The renderer's own copy of its material, made on first use.</summary>
+        /// <summary>The renderer's own copy of its material, made on first use; it then is the
+        /// shared material too.</summary>
         public Material material
         {
             get
             {
-                if (m_Material != null && !m_Material.name.EndsWith(" (Instance)")) m_Material = new Material(m_Material);
+                if (m_Material != null && own != m_Material) m_Material = own = new Material(m_Material);
                 return m_Material;
             }
             set => m_Material = value;

@@ -321,6 +321,8 @@ namespace UnityEngine
 
         public static void Log(object message) => Write(message, LogType.Log, "");
         public static void LogError(object message) => Write(message, LogType.Error, "Error: ");
-        public static void LogException(Exception e) => Write(e, LogType.Exception, "Exception: ");
+        /// <summary>The exception and the place it was thrown.</summary>
+        public static void LogException(Exception e) =>
+            Write(e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n')[0].Trim(), LogType.Exception, "Exception: ");
     }
 }

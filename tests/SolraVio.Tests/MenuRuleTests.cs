@@ -34,6 +34,25 @@ namespace SolraVio.Tests
         }
 
         [Fact]
+        public void SnowFallsInTheSnowThemeAndCandyRaisesTheScenery()
+        {
+            using var play = new Play();
+            play.Saved.CoinsCount = 500;
+            var snow = play.Get<ParticlesManager>().SnowLoop;
+            var mountains = play.Get<LevelsManager>().CurrentLevel.LevelTrans.GetComponentsInChildren<Transform>().First(t => t.name == "Mountains");
+            float y = mountains.localPosition.y;
+            play.Run("click MenuEvent.BtnThemes", "click ThemeSnow.ClickTheme");
+            Assert.True(snow.gameObject.activeSelf);
+            Assert.Same(Camera.main.transform, snow.transform.parent);
+            Assert.Equal(y, mountains.localPosition.y);
+            play.Run("click ThemeCandy.ClickTheme");
+            Assert.False(snow.gameObject.activeSelf);
+            Assert.Equal(y + 1.5f, mountains.localPosition.y, 4);
+            play.Run("click ThemeNormal.ClickTheme");
+            Assert.Equal(y, mountains.localPosition.y, 4);
+        }
+
+        [Fact]
         public void PremiumUnlocksEverythingAndRevivesForFree()
         {
             using var play = new Play();
