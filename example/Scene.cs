@@ -3,7 +3,6 @@
 // game's Resources/Installers; blank placeholders stand for art and sound.
 using System;
 using System.Linq;
-using Cyvalin.PopUp;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
