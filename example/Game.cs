@@ -119,7 +119,8 @@ namespace SolraVio.Host
                 o.AppendLine("  " + text.name + ": " + text.text);
             if (popup.transform.GetChild(0).gameObject.activeSelf)
                 o.AppendLine("popup: " + string.Join(" | ", popup.GetComponentsInChildren<Text>().Select(t => t.text)));
-            o.AppendLine($"game: level {levels.CurrentLevel?.Name}, ball {(Ball.activeInHierarchy ? Ball.transform.position.ToString() : "hidden")}, cursor {cursor.CurrentState}, "
+            o.AppendLine($"game: level {levels.CurrentLevel?.Name}, ball {(Ball.activeInHierarchy ? Ball.transform.position.ToString() : "hidden")}, "
+                + $"cursor {cursor.CurrentState} (power {cursor.PowerCooficient}), clock {menu.Indicator.fillAmount:F2}, "
                 + $"music {(Resolve<BackGroundMusicPlayer.SceneObjSettings>().Source.isPlaying ? "on" : "off")}, time scale {Time.timeScale}");
             o.AppendLine($"saved: coins {save.CoinsCount}, best coins {save.CoinsTOP}, carrots {save.CarrotsCount}, best score {save.LvlBestScore}, "
                 + $"game overs {save.GameOversCount}, theme {save.CurrentTheme}, flag {save.FlagIdSelected} ({save.FlagSignKeySlc}), language {save.CurrLanguage}, "
