@@ -228,7 +228,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue = 0) =>
             Get(key, "float") is string s ? float.Parse(s, System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Get(key, "string") ?? defaultValue;
-        public static bool HasKey(string key) => values.ContainsKey(key);
         public static void DeleteKey(string key) { values.Remove(key); Save(); }
         public static void DeleteAll() { values.Clear(); Save(); }
     }

@@ -242,18 +242,16 @@ namespace UnityEngine
         static double now, sinceLoad;
         public static float timeScale = 1f;
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time => (float)now;
         public static double timeAsDouble => now;
         public static float timeSinceLevelLoad => (float)sinceLoad;
         public static int frameCount { get; private set; }
 
-        internal static void Reset() { now = sinceLoad = 0; timeScale = 1; deltaTime = unscaledDeltaTime = 0; frameCount = 0; }
+        internal static void Reset() { now = sinceLoad = 0; timeScale = 1; deltaTime = 0; frameCount = 0; }
 
         internal static void Advance(float seconds)
         {
             frameCount++;
-            unscaledDeltaTime = seconds;
             deltaTime = seconds * timeScale;
             now += deltaTime;
             sinceLoad += deltaTime;
@@ -273,7 +271,6 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
-        public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
 
         internal static void EndFrame() { down = up = false; keys.Clear(); }

@@ -41,7 +41,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object => Serialization.Clone(original, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             Serialization.Clone(original, null, (position, rotation));
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Serialization.Clone(original, parent, null);
 
         public static void Destroy(Object obj)
         {
@@ -216,8 +215,6 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
         public void StopCoroutine(IEnumerator routine) => EngineHost.coroutines.RemoveAll(c => c.root == routine);
-        public void StopCoroutine(Coroutine routine) => EngineHost.coroutines.Remove(routine);
-        public void StopAllCoroutines() => EngineHost.coroutines.RemoveAll(c => c.owner == this);
     }
 
     public class ScriptableObject : Object
