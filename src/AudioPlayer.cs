@@ -39,11 +39,10 @@ namespace SolraVio
 				return;
 			}
 
-			// Unlike the first overload, sound off sets the source volume to zero and skips
-			// playing, so the source stays muted.
+			// Unlike the first overload, sound off skips playing and leaves the source's volume as
+			// it is.
 			if (!DataPrefsSaver.instance.IsSoundOn)
 			{
-				source.volume = 0;
 				return;
 			}
 

@@ -40,9 +40,9 @@ namespace SolraVio
                     nonClickableTag = direction.collider.gameObject.name;
                 }
 
-                // A tap counts when it hits nothing or hits the object named nonTapAreaName; any
-                // other collider blocks the punch.
-                if (nonClickableTag == string.Empty || nonClickableTag == nonTapAreaName)
+                // A tap counts when it hits nothing or hits any object but the one named
+                // nonTapAreaName, which blocks the punch.
+                if (nonClickableTag == string.Empty || nonClickableTag != nonTapAreaName)
                 {
                     OnCanPunch.Invoke();
                 }

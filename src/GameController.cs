@@ -441,6 +441,7 @@ namespace SolraVio
             //RateUs
             if(DataPrefsSaver.instance.GameOversCount >= initData.Rate.showAfter && !DataPrefsSaver.instance.IsRateUs && initData.Rate.isEnabled)
             {
+                gameInfo.count2ndChance = 0;
                 menuHandler.ChangeState(MenuStates.RateUs);
                 DataPrefsSaver.instance.IsRateUs = true;
             }
@@ -461,11 +462,8 @@ namespace SolraVio
             // end all chances
             else
             {
-                // When the revive chances are used up, the counter is cleared back to 0.
-                if(gameInfo.count2ndChance >= settings.ReviveChanceLimit)
-                {
-                    gameInfo.count2ndChance = 0;
-                }
+                // Going on to the game-over menu, the counter is cleared back to 0.
+                gameInfo.count2ndChance = 0;
 
                  menuHandler.ChangeState(MenuStates.GameOver, true);
             }

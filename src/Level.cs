@@ -32,7 +32,7 @@ namespace SolraVio {
                 Debug.LogError("'FieldPartsHolder' isn't exist in level: " + level.name);
             }
 
-            MeshFilter[] meshFls = fPHol.GetComponentsInChildren<MeshFilter>();
+            MeshFilter[] meshFls = fPHol.GetComponentsInChildren<MeshFilter>(true);
 
             // The left-top and right-top edge meshes give the level's start and end ground; their
             // vertices are cached for later use.
@@ -57,7 +57,7 @@ namespace SolraVio {
 			
             // Includes the level root itself and inactive children, and the search goes through
             // the whole depth.
-            Transform[] trsLvl = level.GetComponentsInChildren<Transform>();
+            Transform[] trsLvl = level.GetComponentsInChildren<Transform>(true);
 
             for (int i = 0; i < trsLvl.Length; i++) {
 

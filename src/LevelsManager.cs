@@ -663,11 +663,11 @@ namespace SolraVio {
     }
 
     /// <summary>
-    /// Moves the stopped hole-save effect to the flag bottom of the current piece.
+    /// Plays the hole-save effect at the flag bottom of the current piece.
     /// </summary>
     private void CompleteLevel() {
       Vector3 flagButtom = currLvl.FlagButtomRabbitPos;
-      particlesManager.StopParticleSys(settings.ParticleHoleSave).transform.position = 
+      particlesManager.PlayParticleSys(settings.ParticleHoleSave).transform.position = 
         new Vector3(flagButtom.x, flagButtom.y, flagButtom.z);
     }
 

@@ -25,6 +25,7 @@ namespace SolraVio
         private readonly Sequence seqScale = DOTween.Sequence();
 
         private bool canCountDown;
+        private IEnumerator countDown;
 
         /// <summary>
         /// The carrot price for the current attempt, taken from Digits in Start.
@@ -83,14 +84,15 @@ namespace SolraVio
                 BtnsAnimation(scSettings.BtnWatchAd, initBtnAdtScale, settings.ScalerBtnAd, seqScale);
             }
 
-            menuHandler.Async.StartCoroutine(IECountDown(settings.TimeAmount));
+            countDown = IECountDown(settings.TimeAmount);
+            menuHandler.Async.StartCoroutine(countDown);
         }
 
         public override void Stop()
         {
 	        // Clears every DOTween tween in the game, not only this button's sequence.
 	        DOTween.Clear(false);
-            menuHandler.Async.StopCoroutine(IECountDown(settings.TimeAmount));
+            menuHandler.Async.StopCoroutine(countDown);
             MenuEventRevive.OnBtnWatchVideo -= RewardedVideoWatch;
             MenuEventRevive.OnBtnClose -= CloseRewVideo;
             MenuEventRevive.OnBtnGoToShop -= GoToShop;
@@ -98,8 +100,7 @@ namespace SolraVio
 
             AdsCtrl.OnRewVideoFinished -= RewVideoFinished;
 
-            // Ends any running countdown loop the next time it wakes, before it can call
-            // CloseRewVideo.
+            // The countdown was stopped above; the flag is cleared too.
             canCountDown = false;
 
             menuHandler.BackGroundFaded.SetActive(false);

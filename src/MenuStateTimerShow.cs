@@ -96,15 +96,15 @@ namespace SolraVio {
 
 			menuHandler.Async.StartCoroutine(ChangeFillAmount(menuHandler.Indicator, 0.0f, settings.TimeCountDown));
 
-			// Out-of-carrots fires only for players without premium who lack enough carrots.
-			if (!gameInfo.isGotEnoughCarrots && !DataPrefsSaver.instance.IsBunnyPremium)
-				GameEvent.OnOutOfCarrots.Invoke();
-
 			// Events subscription
 			MenuEvent.OnBtnClose += ClickBtnClose;
 
 			BtnSoundController.OnBtnSoundClicked += ResponseBtnSound;
 			BtnPauseCtrl.OnBtnPauseClicked += OnPausePlay;
+
+			// Out-of-carrots fires only for players without premium who lack enough carrots.
+			if (!gameInfo.isGotEnoughCarrots && !DataPrefsSaver.instance.IsBunnyPremium)
+				GameEvent.OnOutOfCarrots.Invoke();
 		}
 
 		public override void Dispose()

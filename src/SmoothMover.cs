@@ -30,11 +30,11 @@ namespace SolraVio
 
 		private void Update()
 		{
-			// Sin takes radians, so one full sway lasts 2π·period seconds. Period 5 gives about
-			// 31.4 s. The offset stays within ±amplitude of the start position.
+			// One full sway lasts period seconds. The offset stays within ±amplitude of the start
+			// position.
 			float cycles = Time.timeSinceLevelLoad / period;
 
-			float sinM	 = amplitude * Mathf.Sin(cycles);
+			float sinM	 = amplitude * Mathf.Sin(cycles * 2 * Mathf.PI);
 
 			transform.localPosition = startPos + side * sinM;
 		}

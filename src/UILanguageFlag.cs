@@ -36,9 +36,7 @@ namespace SolraVio
 
         public void Init()
         {
-            // The trimmed result is discarded, so languageCode stays as it was and must already
-            // match the saved code exactly.
-            languageCode.Trim();
+            languageCode = languageCode.Trim();
 
             if (DataPrefsSaver.instance.CurrLanguage == languageCode)
             {

@@ -71,9 +71,7 @@ namespace SolraVio
 
         private void OnChangeLanguage(LanguageManager languageManager)
         {
-            // Sets the name without ToUpper, unlike Init, so after a language change the name
-            // keeps the localized casing.
-            txtThemeName.text = LanguageManager.Instance.GetTextValue(nameLocalKey);
+            txtThemeName.text = LanguageManager.Instance.GetTextValue(nameLocalKey).ToUpper();
         }
 
         public void Init()

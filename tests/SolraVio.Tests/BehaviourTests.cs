@@ -57,7 +57,7 @@ namespace SolraVio.Tests
             var clouds = play.Get<LevelsManager>().CurrentLevel.LevelTrans.GetComponentsInChildren<SmoothMover>().Single().transform;
             float start = clouds.localPosition.x;
             play.Run("wait 3");
-            Assert.Equal(start - 0.5f * Mathf.Sin(Time.timeSinceLevelLoad / 2), clouds.localPosition.x, 3);
+            Assert.Equal(start - 0.5f * Mathf.Sin(Time.timeSinceLevelLoad / 2 * 2 * Mathf.PI), clouds.localPosition.x, 3);
         }
 
         [Fact]
@@ -117,17 +117,17 @@ namespace SolraVio.Tests
         }
 
         [Fact]
-        public void TheColliderTapDetectorAllowsTapsOutsideOtherColliders()
+        public void TheColliderTapDetectorBlocksOnlyTheNonTapArea()
         {
             using var play = new Play();
             int taps = 0;
             ColliderTapAreaDetector.OnCanPunch += () => taps++;
             Wiring.Wire(new GameObject("Detector").AddComponent<ColliderTapAreaDetector>(), new { nonTapAreaName = "NonTapArea" });
-            play.Run("press 480 20", "release", "press 900 600", "release");
-            Assert.Equal(2, taps);
+            play.Run("press 480 320", "release", "press 900 600", "release");
+            Assert.Equal(1, taps);
             var block = new GameObject("Block").AddComponent<BoxCollider2D>();
-            block.transform.position = Camera.main.ScreenToWorldPoint(new Vector3(480, 20, 0));
-            play.Run("press 480 20", "release");
+            block.transform.position = Camera.main.ScreenToWorldPoint(new Vector3(480, 320, 0));
+            play.Run("press 480 320", "release");
             Assert.Equal(2, taps);
         }
     }

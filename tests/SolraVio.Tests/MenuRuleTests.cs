@@ -114,11 +114,22 @@ namespace SolraVio.Tests
         {
             using var play = new Play();
             play.ToRevive();
-            play.Run("click MenuEventRevive.BtnGoToShop");
+            play.Run("wait 5", "click MenuEventRevive.BtnGoToShop");
             Assert.Equal(MenuStates.Shop, play.Menu);
             Assert.EndsWith("btnBack", play.Get<MenuStateShop.SceneObjSettings>().ImgBtnBackHome.sprite.name);
-            play.Run("click MenuEventShop.BtnHome");
+            play.Run("click MenuEventShop.BtnHome", "wait 1");
             Assert.Equal(MenuStates.Revive4Video, play.Menu);
+        }
+
+        [Fact]
+        public void TheOutOfCarrotsNoticeLeavesNoRoundHandlersBehind()
+        {
+            using var play = new Play();
+            play.Saved.CarrotsCount = 1;
+            play.StartRound();
+            play.Run("click MenuEvent.BtnGoShopFromCarrotsOut", "click MenuEventShop.BtnHome");
+            play.Run("click MenuEventHomeScreen.BtnHowToPlay", "wait 2", "click MenuEvent.BtnClose", "wait 1");
+            Assert.Equal(0, play.Saved.GameOversCount);
         }
 
         [Theory]

@@ -64,6 +64,19 @@ namespace SolraVio.Tests
         }
 
         [Fact]
+        public void AfterARevivedGameIsLostTheShopLeadsHome()
+        {
+            using var play = Losing(rate: true);
+            play.Saved.GameOversCount = 1;
+            Lose(play);
+            play.Run("click MenuEventRevive.BtnEatCarrots", "wait 2");
+            Lose(play);
+            Assert.Equal(MenuStates.RateUs, play.Menu);
+            play.Run("click MenuEvent.BtnRateUsNo", "click MenuEventGameOver.BtnShop", "click MenuEventShop.BtnHome");
+            Assert.Equal(MenuStates.HomeScreen, play.Menu);
+        }
+
+        [Fact]
         public void TheClockRunningOutAndTheCloseButtonEndTheRound()
         {
             using var play = new Play();
