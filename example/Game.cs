@@ -64,8 +64,9 @@ namespace SolraVio.Host
             var go = GameObject.Find(target.Substring(0, dot));
             string method = target.Substring(dot + 1);
             var found = go?.GetComponents<MonoBehaviour>()
-                .Select(b => (b, m: b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public)))
-                .FirstOrDefault(x => x.m != null && x.m.GetParameters().Length == (arg == null ? 0 : 1));
+                .Select(b => (b, m: b.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                    .FirstOrDefault(m => m.Name == method && !m.IsSpecialName && m.GetParameters().Length == (arg == null ? 0 : 1))))
+                .FirstOrDefault(x => x.m != null);
             if (found?.m == null)
             {
                 Console.WriteLine("no active " + target);

@@ -15,8 +15,9 @@ namespace GooglePlayGames
 
         public static bool DebugLogEnabled { get; set; }
 
-        /// <summary>The activated platform; null before Activate.</summary>
-        public static PlayGamesPlatform Instance => instance;
+        /// <summary>The platform, made on first use whether or not it is activated.</summary>
+        public static PlayGamesPlatform Instance =>
+            instance ?? (instance = new PlayGamesPlatform(PlayGamesClientFactory.GetPlatformPlayGamesClient(PlayGamesClientConfiguration.DefaultConfiguration)));
 
         PlayGamesPlatform(IPlayGamesClient client)
         {
@@ -27,11 +28,7 @@ namespace GooglePlayGames
         /// <summary>Makes this platform Social.Active.</summary>
         public static PlayGamesPlatform Activate()
         {
-            if (instance == null)
-            {
-                instance = new PlayGamesPlatform(PlayGamesClientFactory.GetPlatformPlayGamesClient(PlayGamesClientConfiguration.DefaultConfiguration));
-            }
-            Social.Active = instance;
+            Social.Active = Instance;
             return instance;
         }
 

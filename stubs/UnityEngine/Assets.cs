@@ -78,13 +78,12 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public float pixelsPerUnit { get; private set; }
         public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100) =>
-            new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture.name };
+            new Sprite { rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture.name };
     }
 
     public sealed class Shader : Object
@@ -96,18 +95,16 @@ namespace UnityEngine
     {
         readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
         public Color color = Color.white;
-        public Shader shader;
 
-        public Material(Shader shader) { this.shader = shader; }
+        public Material(Shader shader) { }
         public Material(Material source)
         {
-            shader = source.shader;
             color = source.color;
             name = source.name + " (Instance)";
             foreach (var t in source.textures) textures[t.Key] = t.Value;
         }
 
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
+        public Texture mainTexture => GetTexture("_MainTex");
         public void SetTexture(string name, Texture value) => textures[name] = value;
         public Texture GetTexture(string name) => textures.TryGetValue(name, out var t) ? t : null;
     }
@@ -126,16 +123,11 @@ namespace UnityEngine
 
     public sealed class AudioClip : Object
     {
-        public float length { get; private set; }
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, length = (float)lengthSamples / frequency };
+            new AudioClip { name = name };
     }
 
-    public sealed class PhysicsMaterial2D : Object
-    {
-        public float friction = 0.4f;
-        public float bounciness;
-    }
+    public sealed class PhysicsMaterial2D : Object { }
 
     public static class Resources
     {
@@ -182,12 +174,7 @@ namespace UnityEngine
             if (loaded.TryGetValue(file, out var o)) return o;
             string ext = Path.GetExtension(file).ToLowerInvariant(), name = Path.GetFileNameWithoutExtension(file);
             if (ext == ".png") o = Texture2D.FromFile(file);
-            else if (ext == ".physicsmaterial2d")
-            {
-                var mat = new PhysicsMaterial2D { name = name };
-                JsonUtility.FromJsonOverwrite(File.ReadAllText(file), mat);
-                o = mat;
-            }
+            else if (ext == ".physicsmaterial2d") o = new PhysicsMaterial2D { name = name };
             else o = new TextAsset(File.ReadAllText(file)) { name = name };
             return loaded[file] = o;
         }

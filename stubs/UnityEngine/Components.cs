@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         [SerializeField] Material m_Material;
         Material own;
-        public bool enabled = true;
 
         public Material sharedMaterial { get => m_Material; set => m_Material = value; }
 
@@ -23,7 +22,6 @@ namespace UnityEngine
                 if (m_Material != null && own != m_Material) m_Material = own = new Material(m_Material);
                 return m_Material;
             }
-            set => m_Material = value;
         }
     }
 
@@ -42,7 +40,6 @@ namespace UnityEngine
 
     public sealed class TextMesh : Component
     {
-        public string text;
         public Color color = Color.white;
     }
 
@@ -136,10 +133,10 @@ namespace UnityEngine
         public bool isKinematic;
         public Vector2 velocity;
         public float gravityScale = 1f;
-        public float mass = 1f;
 
+        /// <summary>With a mass of 1.</summary>
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) =>
-            velocity += force * (mode == ForceMode2D.Impulse ? 1f / mass : Time.deltaTime / mass);
+            velocity += force * (mode == ForceMode2D.Impulse ? 1f : Time.deltaTime);
 
         internal void Step(float dt)
         {
@@ -166,13 +163,11 @@ namespace UnityEngine
 
         public Collider2D collider { get; }
         public ContactPoint2D[] contacts { get; }
-        public GameObject gameObject => collider.gameObject;
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
@@ -189,7 +184,7 @@ namespace UnityEngine
                 var b = c.bounds;
                 return origin.x >= b.min.x && origin.x <= b.max.x && origin.y >= b.min.y && origin.y <= b.max.y;
             });
-            return new RaycastHit2D { collider = hit, point = origin };
+            return new RaycastHit2D { collider = hit };
         }
     }
 }

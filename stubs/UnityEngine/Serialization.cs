@@ -114,7 +114,7 @@ namespace UnityEngine
             var t = (Transform)Activator.CreateInstance(from.GetType(), true);
             var go = new GameObject(from.gameObject.name, t, parent != null && from.gameObject.activeSelf)
             {
-                tag = from.gameObject.tag, layer = from.gameObject.layer
+                tag = from.gameObject.tag
             };
             map[from.gameObject] = go;
             map[from] = t;

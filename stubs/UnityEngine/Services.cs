@@ -122,13 +122,11 @@ namespace UnityEngine
             client.GetStringAsync(url).ContinueWith(t =>
             {
                 if (t.IsFaulted) error = t.Exception.GetBaseException().Message;
-                else text = t.Result;
                 isDone = true;
             });
         }
 
         public string error { get; private set; }
-        public string text { get; private set; }
         public override bool keepWaiting => !isDone;
     }
 }

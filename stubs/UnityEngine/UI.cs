@@ -2,7 +2,7 @@
 // UI texts and images as plain data that nothing draws.
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { MiddleRight = 5 }
 }
 
 namespace UnityEngine.Events

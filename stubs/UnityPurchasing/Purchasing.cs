@@ -7,10 +7,10 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum PurchaseProcessingResult { Complete, Pending }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+    public enum ProductType { NonConsumable = 1 }
+    public enum PurchaseProcessingResult { Complete }
+    public enum InitializationFailureReason { }
+    public enum PurchaseFailureReason { PaymentDeclined = 5 }
 
     public interface IPurchasingModule { }
     public interface IStoreExtension { }
@@ -38,7 +38,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.Add(new Product(id, type));
+            products.Add(new Product(id));
             return this;
         }
     }
@@ -46,12 +46,11 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id { get; internal set; }
-        public ProductType type { get; internal set; }
     }
 
     public class Product
     {
-        internal Product(string id, ProductType type) { definition = new ProductDefinition { id = id, type = type }; }
+        internal Product(string id) { definition = new ProductDefinition { id = id }; }
         public ProductDefinition definition { get; }
         public bool availableToPurchase => true;
     }

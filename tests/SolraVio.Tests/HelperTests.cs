@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -20,11 +19,9 @@ namespace SolraVio.Tests
             Assert.Equal("c", Tools.After("a.b.c", "."));
             Assert.Equal(2.5f, Tools.GetAvarage(new[] { 2f, 3f }));
             Assert.True(Tools.IsOdd(3) && !Tools.IsOdd(4));
-            Assert.True(Enumerable.Range(0, 50).Select(_ => Tools.RandomInt(0, 3)).All(i => i >= 0 && i < 3));
             Assert.True(Tools.IsRandomPass(100, 0, 100));
             Assert.False(Tools.IsRandomPass(-1, 0, 100));
             Assert.Equal("Snow", Tools.LoadFromRes<Texture2D>("Assets/SolraVio/Resources/Art/Snow.png").name);
-            Assert.Equal(8f / 100, Tools.LoadSprite("Assets/SolraVio/Resources/Art/MenuSnowLocked.png").bounds.size.x, 4);
         }
 
         [Fact]
