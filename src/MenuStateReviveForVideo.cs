@@ -148,8 +148,7 @@ namespace SolraVio
 
         private void CloseRewVideo()
         {
-            // The countdown can still call this after the state has changed; the guard stops it
-            // from sending the player to GameOver from another screen.
+            // The guard stops this from sending the player to GameOver from another screen.
             if(menuHandler.State != MenuStates.Revive4Video)
             {
                 return;
