@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using Zenject;
 
@@ -8,7 +9,7 @@ namespace SolraVio
     /// Plain class driven by Zenject: Tick forwards every frame to the current state, and
     /// Initialize wires the static ball hooks and the new-spot event into that state.
     /// </summary>
-    public class Ball : ITickable, IInitializable
+    public class Ball : ITickable, IInitializable, IDisposable
     {
         private readonly SceneObjSettings sceneSettings;
         private readonly BallStateFactory stateFactory;
@@ -44,6 +45,13 @@ namespace SolraVio
             BallHooks.TriggerEnter2D += OnTriggerEnter2D;
             BallHooks.CollisionEnter2D += OnCollisionEnter2D;
             BallHooks.CollisionExit2D += OnCollisionExit2D;
+        }
+        public void Dispose()
+        {
+            GameEvent.OnNewSpot -= NewSpot;
+            BallHooks.TriggerEnter2D -= OnTriggerEnter2D;
+            BallHooks.CollisionEnter2D -= OnCollisionEnter2D;
+            BallHooks.CollisionExit2D -= OnCollisionExit2D;
         }
         public Rigidbody2D RigidBall => sceneSettings.RigidBody;
         public Collider2D ColliderBall => sceneSettings.ColliderBall;

@@ -88,6 +88,7 @@ namespace SolraVio
 					warningSign.SetActive(true);
 					isOneOfThemesAvailable = true;
 					BtnsAnimation(btn, initScale);
+					break;
 				}
 			}
 
@@ -105,8 +106,8 @@ namespace SolraVio
 			int radianAngle = settings.AngleInAnim;
 			trans.SetAngleZ(radianAngle);
 
-			Vector3 angles1 = new Vector3(trans.localRotation.x, trans.localRotation.y, -radianAngle);
-			Vector3 angles2 = new Vector3(trans.localRotation.x, trans.localRotation.y, radianAngle);
+			Vector3 angles1 = new Vector3(trans.localEulerAngles.x, trans.localEulerAngles.y, -radianAngle);
+			Vector3 angles2 = new Vector3(trans.localEulerAngles.x, trans.localEulerAngles.y, radianAngle);
 			Vector3 angles3 = new Vector3(initScale.x * settings.ScalerInAnim, initScale.y * settings.ScalerInAnim,
 				initScale.z);
 			Vector3 angles4 = new Vector3(initScale.x, initScale.y, initScale.z);

@@ -41,6 +41,10 @@ namespace SolraVio
 
 
 		public static void ReportAchievements(AchievementData[] achData) {
+			// Signed out, nothing is sent and nothing is marked reported.
+			if (!IsAuthenticated) {
+				return;
+			}
 			// Games finished since the last report; the same delta is sent to each game-count
 			// achievement.
 			int gamesPlayed = DataPrefsSaver.instance.GameOversCount - DataPrefsSaver.instance.GameOversCountReported;

@@ -162,10 +162,12 @@ namespace SolraVio
 			if (topObj == null)
 			{
 				Debug.LogError (ExtensionMethods.StrColored("topObj is null in level ",DebugColors.red) + level.name);	
+				return;
 			}
 			if (buttomObj == null) 
 			{
 				Debug.LogError (ExtensionMethods.StrColored("buttomObj is null in level ",DebugColors.red) + level.name);	
+				return;
 			}
 
 			// New transform for contain other trans.

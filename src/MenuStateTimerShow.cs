@@ -132,8 +132,8 @@ namespace SolraVio {
 			isTimeShow = false;
 			menuHandler.PanelInGame.SetActive(false);
 
-			menuHandler.AuSource.Stop();
-			menuHandler.AuSource.clip = null;
+			scSettings.ClockAuSource.Stop();
+			scSettings.ClockAuSource.clip = null;
 
 			menuHandler.BtnClose.SetActive(false);
 
@@ -200,8 +200,8 @@ namespace SolraVio {
 				yield return new WaitForEndOfFrame();
 			}
 
-			menuHandler.AuSource.Stop();
-			menuHandler.AuSource.clip = null;
+			scSettings.ClockAuSource.Stop();
+			scSettings.ClockAuSource.clip = null;
 
 			scSettings.ClockAnimator.enabled = false;
 			scSettings.IndicatorAnimator.enabled = false;

@@ -7,7 +7,7 @@ namespace SolraVio {
 	/// Creates one pooled instance of each effect at startup and reuses it by toggling its
 	/// GameObject.
 	/// </summary>
-	public class ParticlesManager : IInitializable
+	public class ParticlesManager : IInitializable, IDisposable
 	{
 		public enum ParticleType
 		{

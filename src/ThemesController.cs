@@ -237,6 +237,10 @@ namespace SolraVio
 
         public void Dispose()
         {
+            GameEvent.OnRestartGame -= Reload;
+            GameEvent.OnRestartLevel -= Reload;
+            GameEvent.OnNewSpot -= Reload;
+            MenuEvent.OnThemeChange -= SetTheme;
             signalThemeSelect -= SetTheme;
         }
 
@@ -252,8 +256,8 @@ namespace SolraVio
         /// </summary>
         void SetFirstTheme()
         {
-            // The comparison below lowercases only the enum name, so a saved name containing
-            // capitals matches nothing and no theme is applied here.
+            // The saved name is read back lower-cased, so it matches the lowercased enum name
+            // whatever its casing when it was saved.
             if (string.IsNullOrEmpty(DataPrefsSaver.instance.CurrentTheme))
             {
                 DataPrefsSaver.instance.CurrentTheme = listThemes[0].name;

@@ -104,6 +104,7 @@ namespace SolraVio.Tests
         }
 
         public class Keeper : PersistentSingleton<Keeper> { }
+        public class KeeperReader : MonoBehaviour { void Awake() => Keeper.Instance.name = "Read"; }
 
         [Fact]
         public void APersistentSingletonKeepsOneInstance()
@@ -114,6 +115,16 @@ namespace SolraVio.Tests
             var second = new GameObject("Second").AddComponent<Keeper>();
             Assert.Same(made, Keeper.Instance);
             Assert.True(second == null);
+
+            // Another behaviour's Awake reads Instance before the scene's own copy has woken.
+            Object.Destroy(made.gameObject);
+            var pair = new GameObject("Pair");
+            pair.SetActive(false);
+            pair.AddComponent<KeeperReader>();
+            var own = pair.AddComponent<Keeper>();
+            pair.SetActive(true);
+            Assert.True(own != null);
+            Assert.Same(own, Keeper.Instance);
         }
 
         [Fact]

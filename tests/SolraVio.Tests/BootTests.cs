@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Reflection;
 using Xunit;
 
 namespace SolraVio.Tests
@@ -24,6 +26,14 @@ namespace SolraVio.Tests
             Assert.InRange(signIn, 0, themeRow - 1);
 
             play.Saved.CoinsCount = 7;
+            // Quitting disposes the services, which leave none of their handlers on the game's
+            // static events.
+            play.Game.Quit();
+            var left = typeof(GameController).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                .SelectMany(f => (f.GetValue(null) as Delegate)?.GetInvocationList() ?? new Delegate[0])
+                .Where(h => h.Target != null && !h.Target.GetType().IsNested && !(h.Target is MenuState));
+            Assert.Empty(left.Select(h => h.Target.GetType().Name + "." + h.Method.Name));
             play.Start();
             Assert.Equal("7", play.Text("TxtCoinsAmount"));
             Assert.Equal(10, play.Saved.CarrotsCount);

@@ -213,6 +213,9 @@ namespace SolraVio.Tests
             Assert.Equal(1, Time.timeScale);
             Assert.False(play.Active("LabelPause"));
             Assert.True(music.isPlaying);
+
+            play.Run("click MenuEvent.BtnSound", "click MenuEvent.BtnClose", "click MenuEvent.BtnSound");
+            Assert.Equal(1, play.Get<MenuHandler>().AuSource.volume);
         }
 
         [Fact]

@@ -83,6 +83,9 @@ namespace SolraVio.Tests
             play.StartRound();
             play.Run("wait 8");
             Assert.Equal("Time is up", play.Text("TxtGameState"));
+            var clock = play.Get<MenuStateTimerShow.SceneObjSettings>().ClockAuSource;
+            Assert.NotEmpty(clock.played);
+            Assert.False(clock.isPlaying);
             play.Run("wait 3");
             Assert.Equal(MenuStates.GameOver, play.Menu);
             Assert.Equal("1", play.Text("TxtLvlAchieve"));

@@ -89,6 +89,11 @@ namespace SolraVio.Tests
             Assert.Equal(ball, level.BallPos);
             Assert.Equal((parts.GetChild(0).position.x + parts.GetChild(2).position.x) / 2, level.GetPos.x, 4);
             Assert.Equal((level.TopY + level.ButtomY) / 2, level.GetPos.y, 4);
+
+            level.LevelTrans.Find(Constants._topObj).SetParent(null);
+            MatchHelper.GetInstance().AlignLevelPos(level.LevelTrans);
+            Assert.True(play.Logged("topObj is null in level"));
+            Assert.Same(level.LevelTrans, parts.parent);
         }
 
         [Fact]
