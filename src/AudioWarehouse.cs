@@ -180,7 +180,7 @@ namespace SolraVio {
             for (int i = 0; i < auSoucesLen; i++) {
                 // Sound on clears mute, sound off sets it; mute keeps playback running, so sounds
                 // resume in place when unmuted.
-                auSources[i].mute = (isSoundOn) ? false : true;
+                auSources[i].mute = !isSoundOn;
             }
 		}
 

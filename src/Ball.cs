@@ -27,7 +27,7 @@ namespace SolraVio
         /// Reads the shared material, so every renderer using that material reports the same value;
         /// only an alpha of exactly 1 counts as active.
         /// </summary>
-        public bool isActive => sceneSettings.MeshRen.sharedMaterial.color.a == 1 ? true : false;
+        public bool isActive => sceneSettings.MeshRen.sharedMaterial.color.a == 1;
 
 
         public Ball(SceneObjSettings sceneSettings, BallStateFactory stateFactory)

@@ -211,7 +211,7 @@ namespace SolraVio
 
             //check Carrots
             gameInfo.isGotEnoughCarrots =
-                DataPrefsSaver.instance.CarrotsCount >= settings.GameCarrotCost ? true : false;
+                DataPrefsSaver.instance.CarrotsCount >= settings.GameCarrotCost;
 
             // Either stop at the home screen or go straight to play; either way WaitingToStart is
             // left, so this runs once.

@@ -53,7 +53,7 @@ namespace SolraVio {
             }
 
             // The level counts as going up when its right edge sits higher than its left.
-            IsLevelUp = (FieldR.position.y > FieldL.position.y) ? true : false;
+            IsLevelUp = FieldR.position.y > FieldL.position.y;
 			
             // Includes the level root itself and inactive children, and the search goes through
             // the whole depth.

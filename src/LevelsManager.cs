@@ -342,7 +342,7 @@ namespace SolraVio {
     /// static uses the mirror pair. Only lvldAdj moves.
     /// </summary>
     private void Match(Level lvlStatic, Level lvldAdj) {
-      bool isStaticLeft = lvlStatic.GetPos.x < lvldAdj.GetPos.x ? true : false;
+      bool isStaticLeft = lvlStatic.GetPos.x < lvldAdj.GetPos.x;
 
       int i_1 = 0;
       int i_2 = 0;
@@ -500,7 +500,7 @@ namespace SolraVio {
     private Level FindNonActive(Level.LevelTypes lvlNeededType) {
       List<Level> arr = null;
       if (lvlNeededType == Level.LevelTypes.BetweenLevels) {
-        arr = btwLvls; ;
+        arr = btwLvls;
       }
       else if (lvlNeededType == Level.LevelTypes.ForPlay) {
         arr = playLvls;
@@ -562,7 +562,7 @@ namespace SolraVio {
       Transform partisCoinBack = particlesManager.ReturnParticleSys(settings.ParticleCoinBack).transform;
 
       foreach (Level.Coin coin in lvl.Coins) {
-        Transform spawnFx = UnityEngine.Object.Instantiate(partisCoinBack, new Vector3(0f, 0f, 0f), partisCoinBack.rotation) as Transform;
+        Transform spawnFx = UnityEngine.Object.Instantiate(partisCoinBack, new Vector3(0f, 0f, 0f), partisCoinBack.rotation);
         spawnFx.name = "CoinBackParticle";
         spawnFx.parent = coin.CoinTrans;
         spawnFx.localPosition = Vector3.zero;
@@ -573,7 +573,7 @@ namespace SolraVio {
       // carrot
       if (lvl.Carrot != null) {
         Transform carrotParticles = particlesManager.ReturnParticleSys(settings.ParticleCarrotBack).transform;
-        Transform spawnFx2 = UnityEngine.Object.Instantiate(carrotParticles, new Vector3(0f, 0f, 0f), carrotParticles.rotation) as Transform;
+        Transform spawnFx2 = UnityEngine.Object.Instantiate(carrotParticles, new Vector3(0f, 0f, 0f), carrotParticles.rotation);
         spawnFx2.name = "CarrotBackParticle";
         spawnFx2.parent = lvl.Carrot.transform;
         spawnFx2.localPosition = Vector3.zero;
@@ -588,7 +588,7 @@ namespace SolraVio {
 
       // holeSave
       Transform holeSaveParticles = particlesManager.ReturnParticleSys(settings.ParticleHoleSave).transform;
-      Transform spawnFx3 = UnityEngine.Object.Instantiate(holeSaveParticles, new Vector3(0f, 0f, 0f), holeSaveParticles.rotation) as Transform;
+      Transform spawnFx3 = UnityEngine.Object.Instantiate(holeSaveParticles, new Vector3(0f, 0f, 0f), holeSaveParticles.rotation);
       spawnFx3.name = "FlagSavePoint";
       spawnFx3.parent = lvl.Flag.transform;
       Vector3 pos = lvl.LvlCompleteColl.position;
@@ -630,7 +630,7 @@ namespace SolraVio {
     }
 
     private Transform SpawnFireWork(Level lvl, Vector3 pos, string name) {
-      Transform fireWorkPos = UnityEngine.Object.Instantiate(settings.FireWorkPos, pos, settings.FireWorkPos.rotation) as Transform;
+      Transform fireWorkPos = UnityEngine.Object.Instantiate(settings.FireWorkPos, pos, settings.FireWorkPos.rotation);
       fireWorkPos.parent = lvl.LevelTrans;
       fireWorkPos.name = name;
       fireWorkPos.gameObject.SetActive(true);

@@ -45,7 +45,7 @@ namespace SolraVio
 
 			// Equal x counts as static on the right, so the static left-top edge is joined to the
 			// adjacent right-top edge.
-			bool isStaticLeft = fieldStatic.position.x < fieldAdj.position.x ? true : false;
+			bool isStaticLeft = fieldStatic.position.x < fieldAdj.position.x;
 
 			Transform edgeMeshTrans1 = null;
 			Mesh edgeMesh1 = null;

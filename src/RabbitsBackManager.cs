@@ -26,8 +26,7 @@ namespace SolraVio
             this.auPlayer = auPlayer;
         }
 
-        private RabbitsBackHolder RabbitsBackHol =>
-            lvlManager.CurrentLevel.RabbitsBackHol == null ? null : lvlManager.CurrentLevel.RabbitsBackHol;
+        private RabbitsBackHolder RabbitsBackHol => lvlManager.CurrentLevel.RabbitsBackHol;
 
         public void Initialize()
         {

@@ -300,7 +300,7 @@ namespace SolraVio
             {
 
                 // The name is saved as passed in, so its casing follows the caller.
-                DataPrefsSaver.instance.CurrentTheme = themeName.ToString();
+                DataPrefsSaver.instance.CurrentTheme = themeName;
 
                 settings.GrassUpMat.color = theme.fieldsColors.colUp;
                 settings.GrassMiddleMat.color = theme.fieldsColors.colMiddle;
