@@ -77,13 +77,13 @@ namespace SolraVio
             isGroundTouch = false;
             // Reattach the trail at the ball's centre, since the dead state leaves it detached.
             ball.Trails.transform.parent = ball.TransBall;
-            ball.Trails.transform.localPosition = new Vector3(0, 0, 0);
+            ball.Trails.transform.localPosition = Vector3.zero;
             ball.Trails.Clear();
             ball.Trails.emit = true;
 
             Vector2 diff = (punchCursor.LastCursotDot.position - ball.TransBall.position).normalized;
-            // 57.29578 is degrees per radian; a direction of (0, 1) gives 90 degrees.
-            float rot_z = Mathf.Atan2(diff.y, diff.x) * 57.29578f;
+            // A direction of (0, 1) gives 90 degrees.
+            float rot_z = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg;
             // Rotate so transform.right points at the cursor dot; the impulse below is applied
             // along it.
             ball.TransBall.rotation = Quaternion.Euler(0, 0, rot_z);

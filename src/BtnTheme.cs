@@ -134,7 +134,7 @@ namespace SolraVio
 			if (btnTheme == null)
 				return;
 			btnTheme.localScale = initScale;
-			btnTheme.localEulerAngles = new Vector3(0, 0, 0);
+			btnTheme.localEulerAngles = Vector3.zero;
 		}
 	}
 }

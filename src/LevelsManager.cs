@@ -562,7 +562,7 @@ namespace SolraVio {
       Transform partisCoinBack = particlesManager.ReturnParticleSys(settings.ParticleCoinBack).transform;
 
       foreach (Level.Coin coin in lvl.Coins) {
-        Transform spawnFx = UnityEngine.Object.Instantiate(partisCoinBack, new Vector3(0f, 0f, 0f), partisCoinBack.rotation);
+        Transform spawnFx = UnityEngine.Object.Instantiate(partisCoinBack, Vector3.zero, partisCoinBack.rotation);
         spawnFx.name = "CoinBackParticle";
         spawnFx.parent = coin.CoinTrans;
         spawnFx.localPosition = Vector3.zero;
@@ -573,7 +573,7 @@ namespace SolraVio {
       // carrot
       if (lvl.Carrot != null) {
         Transform carrotParticles = particlesManager.ReturnParticleSys(settings.ParticleCarrotBack).transform;
-        Transform spawnFx2 = UnityEngine.Object.Instantiate(carrotParticles, new Vector3(0f, 0f, 0f), carrotParticles.rotation);
+        Transform spawnFx2 = UnityEngine.Object.Instantiate(carrotParticles, Vector3.zero, carrotParticles.rotation);
         spawnFx2.name = "CarrotBackParticle";
         spawnFx2.parent = lvl.Carrot.transform;
         spawnFx2.localPosition = Vector3.zero;
@@ -588,7 +588,7 @@ namespace SolraVio {
 
       // holeSave
       Transform holeSaveParticles = particlesManager.ReturnParticleSys(settings.ParticleHoleSave).transform;
-      Transform spawnFx3 = UnityEngine.Object.Instantiate(holeSaveParticles, new Vector3(0f, 0f, 0f), holeSaveParticles.rotation);
+      Transform spawnFx3 = UnityEngine.Object.Instantiate(holeSaveParticles, Vector3.zero, holeSaveParticles.rotation);
       spawnFx3.name = "FlagSavePoint";
       spawnFx3.parent = lvl.Flag.transform;
       Vector3 pos = lvl.LvlCompleteColl.position;
