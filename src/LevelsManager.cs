@@ -80,7 +80,7 @@ namespace SolraVio {
         // Sets the piece's bottom on the camera's bottom edge while keeping the pivot-to-bottom
         // offset.
         float yOffs = currLvl.GetPos.y - currLvl.ButtomY;
-        currLvl.SetPos2D(currLvl.GetPos.x, Tools.RBCamPos.y + yOffs);
+        currLvl.SetPos2D(currLvl.GetPos.x, Tools.LBCamPos.y + yOffs);
         currLvl.SetActive(true);
 
         lvlTest = currLvl;
@@ -308,7 +308,7 @@ namespace SolraVio {
             if (isFirstLvl) {
               lvl = DataPrefsSaver.instance.IsTutorialPassed ? FindNonActive(Level.LevelTypes.ForPlay) : lvlTutorial;
               float yOffs = lvl.GetPos.y - lvl.ButtomY;
-              lvl.SetPos2D(lvl.GetPos.x, Tools.RBCamPos.y + yOffs);
+              lvl.SetPos2D(lvl.GetPos.x, Tools.LBCamPos.y + yOffs);
             } else {
               lvl = FindProperLvl(lvlLastActive, Level.LevelTypes.ForPlay);
             }
@@ -418,7 +418,7 @@ namespace SolraVio {
           Match(lvlBfr, lvl);
 
           if (lvlNeededType == Level.LevelTypes.BetweenLevels) {
-            if (lvl.ButtomY > Tools.RBCamPos.y) {
+            if (lvl.ButtomY > Tools.LBCamPos.y) {
               if (lvl.TopY < Tools.RTCamPos.y) {
                 if (lvl.FieldR.position.y < sceneSettings.PointToDown.position.y) {
                   isLvlFind = true;
@@ -430,13 +430,13 @@ namespace SolraVio {
             // With UseTutLvlInGame on, only the tutorial piece is accepted as a play piece. With
             // it off, the tutorial piece is never accepted.
             if(settings.UseTutLvlInGame) {
-              if (lvl.ButtomY > Tools.RBCamPos.y) {
+              if (lvl.ButtomY > Tools.LBCamPos.y) {
                 if (lvl.TopY < Tools.RTCamPos.y && lvl.Name == settings.TutorialLevel.name) {
                   isLvlFind = true;
                 }
               }
             } else {
-                if (lvl.ButtomY > Tools.RBCamPos.y) {
+                if (lvl.ButtomY > Tools.LBCamPos.y) {
                   if (lvl.TopY < Tools.RTCamPos.y && lvl.Name != settings.TutorialLevel.name) {
                     isLvlFind = true;
                   }

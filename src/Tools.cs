@@ -39,7 +39,7 @@ namespace SolraVio
 		/// Bottom-left corner of the main camera's viewport at the near clip plane, in world space;
 		/// needs a camera tagged MainCamera.
 		/// </summary>
-		public static Vector3 RBCamPos {
+		public static Vector3 LBCamPos {
 			get { 
 				return Camera.main.ViewportToWorldPoint(
 					new Vector3(0, 0, Camera.main.nearClipPlane)
@@ -162,18 +162,18 @@ namespace SolraVio
 		/// </summary>
 		public static Vector2 FindEdge(Transform obj, EdgesTypes edge)
 		{
-			float halfX = obj.localScale.x;
-			float halfY = obj.localScale.y;
+			float sizeX = obj.localScale.x;
+			float sizeY = obj.localScale.y;
 
 			switch (edge) {
 			case EdgesTypes.LeftBottom:
-				return new Vector2 (obj.position.x - halfX / 2f, obj.position.y - halfY / 2f);
+				return new Vector2 (obj.position.x - sizeX / 2f, obj.position.y - sizeY / 2f);
 			case EdgesTypes.LeftTop:
-				return new Vector2 (obj.position.x - halfX / 2f, obj.position.y + halfY / 2f);
+				return new Vector2 (obj.position.x - sizeX / 2f, obj.position.y + sizeY / 2f);
 			case EdgesTypes.RightBottom:
-				return new Vector2 (obj.position.x + halfX / 2f, obj.position.y - halfY / 2f);
+				return new Vector2 (obj.position.x + sizeX / 2f, obj.position.y - sizeY / 2f);
 			case EdgesTypes.RightTop:
-				return new Vector2 (obj.position.x + halfX / 2f, obj.position.y + halfY / 2f);
+				return new Vector2 (obj.position.x + sizeX / 2f, obj.position.y + sizeY / 2f);
 			default:
 				return Vector2.zero;
 			}

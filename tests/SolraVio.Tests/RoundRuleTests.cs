@@ -163,7 +163,7 @@ namespace SolraVio.Tests
             Assert.False(first.IsActive);
             foreach (var l in chain)
             {
-                Assert.True(l.ButtomY > Tools.RBCamPos.y);
+                Assert.True(l.ButtomY > Tools.LBCamPos.y);
                 Assert.True(l.TopY < Tools.RTCamPos.y);
             }
             for (int i = 1; i < chain.Count; i++)
