@@ -103,14 +103,14 @@ namespace SolraVio
 			seqScale = DOTween.Sequence();
 			seqAngles = DOTween.Sequence();
 
-			int radianAngle = settings.AngleInAnim;
-			trans.SetAngleZ(radianAngle);
+			int angle = settings.AngleInAnim;
+			trans.SetAngleZ(angle);
 
-			Vector3 angles1 = new Vector3(trans.localEulerAngles.x, trans.localEulerAngles.y, -radianAngle);
-			Vector3 angles2 = new Vector3(trans.localEulerAngles.x, trans.localEulerAngles.y, radianAngle);
-			Vector3 angles3 = new Vector3(initScale.x * settings.ScalerInAnim, initScale.y * settings.ScalerInAnim,
+			Vector3 angles1 = new Vector3(trans.localEulerAngles.x, trans.localEulerAngles.y, -angle);
+			Vector3 angles2 = new Vector3(trans.localEulerAngles.x, trans.localEulerAngles.y, angle);
+			Vector3 bigScale = new Vector3(initScale.x * settings.ScalerInAnim, initScale.y * settings.ScalerInAnim,
 				initScale.z);
-			Vector3 angles4 = new Vector3(initScale.x, initScale.y, initScale.z);
+			Vector3 smallScale = new Vector3(initScale.x, initScale.y, initScale.z);
 
 			float durAnim = settings.DurAnim;
 
@@ -118,8 +118,8 @@ namespace SolraVio
 			seqAngles.Append(trans.DOLocalRotate(angles2, durAnim));
 			seqAngles.SetLoops(-1);
 
-			seqScale.Append(trans.DOScale(angles3, durAnim));
-			seqScale.Append(trans.DOScale(angles4, durAnim));
+			seqScale.Append(trans.DOScale(bigScale, durAnim));
+			seqScale.Append(trans.DOScale(smallScale, durAnim));
 			seqScale.SetLoops(-1);
 		}
 
