@@ -126,7 +126,7 @@ namespace SolraVio {
         /// Picks one clip at random from the type's array; returns without sound when the array is
         /// null.
         /// </summary>
-        public void PlayGameSoundSound(AudioSource auSource, GameSoundTypes type) {
+        public void PlayGameSound(AudioSource auSource, GameSoundTypes type) {
 
             AudioClipHolder[] clips = ReturnGameClips(type);
             if (clips == null) {

@@ -403,7 +403,7 @@ namespace SolraVio
         private void OutOfBounds()
         {
             menuHandler.ChangeState(MenuStates.ShowText, "Out of bounds");
-            auWareHouse.PlayGameSoundSound(menuHandler.AuSource, settings.SoundFail);
+            auWareHouse.PlayGameSound(menuHandler.AuSource, settings.SoundFail);
 
             state = GameStates.GameOver;
             // Delay lets the "Out of bounds" text stay visible before the follow-up menu.
@@ -421,7 +421,7 @@ namespace SolraVio
             // Returns whether a rabbit was shown at the ball; only then does the wait add
             // WaitRabbitTimeUp before the menus.
             bool doNeedDelay = rabbitManager.AppearOnBallPos();
-            auWareHouse.PlayGameSoundSound(menuHandler.AuSource, settings.SoundFail);
+            auWareHouse.PlayGameSound(menuHandler.AuSource, settings.SoundFail);
 
             state = GameStates.GameOver;
             
