@@ -194,13 +194,13 @@ namespace SolraVio
         {
             // Each text asset under this Resources folder is one theme; assets that parse to null
             // are skipped.
-            var settings = Resources.LoadAll<TextAsset>(Constants._themesSettings);
+            var themeAssets = Resources.LoadAll<TextAsset>(Constants._themesSettings);
 
 
 
-            for (int i = 0; i < settings.Length; i++)
+            for (int i = 0; i < themeAssets.Length; i++)
             {
-                var item = JsonUtility.FromJson<Theme>(settings[i].text);
+                var item = JsonUtility.FromJson<Theme>(themeAssets[i].text);
                 if (item != null)
                 {
                     ListThemes.Add(item);
@@ -381,24 +381,24 @@ namespace SolraVio
                 scSettings.ImgClock.color = theme.menuSettings.colClockHUD;
 
                 coinValue = theme.coinSetting.coinValue;
-                var ballMaterial = Tools.LoadFromRes<Texture2D>(theme.ballSettings.ballPic.pathTexture);
-                settings.BallMat.SetTexture(_mainTex, ballMaterial);
+                var ballTex = Tools.LoadFromRes<Texture2D>(theme.ballSettings.ballPic.pathTexture);
+                settings.BallMat.SetTexture(_mainTex, ballTex);
                 // Only RGB comes from the theme; the ball material keeps its own alpha.
                 settings.BallMat.ColorSetWithoutAlpha(theme.ballSettings.ballPic.color);
 
 
-                var punchCursorPath = Tools.LoadFromRes<Texture2D>(theme.ballSettings.punchCursor.pathTexture);
+                var punchCursorTex = Tools.LoadFromRes<Texture2D>(theme.ballSettings.punchCursor.pathTexture);
                 // Each dot is given the same texture and colour; renderer.material gives each dot
                 // its own material instance.
                 foreach (var item in punchCursor.CursorDots)
                 {
-                    item.material.SetTexture(_mainTex, punchCursorPath);
+                    item.material.SetTexture(_mainTex, punchCursorTex);
                     item.material.color = theme.ballSettings.punchCursor.color;
                 }
 
 
-                var trailMaterial = Tools.LoadFromRes<Texture2D>(theme.ballSettings.trailPicPath);
-                settings.TrailMat.SetTexture(_mainTex, trailMaterial);
+                var trailTex = Tools.LoadFromRes<Texture2D>(theme.ballSettings.trailPicPath);
+                settings.TrailMat.SetTexture(_mainTex, trailTex);
 
 
 
