@@ -16,7 +16,7 @@ namespace SolraVio
         [SerializeField] private Sprite image;
         [SerializeField] private AnimationClip flagAnim;
         [SerializeField] private int flagPrice = 100;
-        [SerializeField] private Color flagColor = new Color(1f, 1f, 1f, 1f);
+        [SerializeField] private Color flagColor = Color.white;
         public int FlagId => flagId;
         public int FlagPrice => flagPrice;
         public Sprite Image => image;
