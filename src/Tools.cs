@@ -90,8 +90,8 @@ namespace SolraVio
 
 		//	percentage calculation
 		public static int GetPrecentage(int aFrom, int bPart) {
-			float from = (float)aFrom;
-			float part = (float)bPart;
+			float from = aFrom;
+			float part = bPart;
 
 			//	for avoid dividing by zero situation
 			if (aFrom <= bPart) {
