@@ -24,7 +24,7 @@ namespace SolraVio.Host
 
         public void Quit() => EngineHost.Quit();
 
-        /// <summary>Runs one command line; see DESIGN.md, "The host".</summary>
+        /// <summary>Runs one command line; the README lists the commands.</summary>
         public void Run(string line)
         {
             var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);

@@ -1,5 +1,5 @@
 // The host: builds the game's scene, starts it, then runs the commands read from standard input,
-// one a line, until its end or "quit". See DESIGN.md, "The host".
+// one a line, until its end or "quit". The README lists the commands.
 using System;
 using System.IO;
 
